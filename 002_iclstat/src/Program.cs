@@ -237,7 +237,7 @@ namespace iclstat
 
 			catch (RecordedSessionFileInterpreterException exc)
 			{
-				DumpRecordedSessionFileInterpreterException(exc);
+				DumpRecordedSessionFileInterpreterException(exc, logFilename);
 			}
 
 			catch(Exception exc)
@@ -247,7 +247,7 @@ namespace iclstat
 		
 		}	// of ProcessFile()
 
-		static void DumpRecordedSessionFileInterpreterException(RecordedSessionFileInterpreterException exc)
+		static void DumpRecordedSessionFileInterpreterException(RecordedSessionFileInterpreterException exc, string logFilename)
 		{
 			string interpreterErrorText;
 			switch(exc.ErrorCode)
@@ -256,19 +256,19 @@ namespace iclstat
 				interpreterErrorText = Strings.InterpreterError_NotRecordingFile;
 					break;
 
-				case(RecordedSessionFileInterpreterException.ErrorCodes.EncryptionNotSupported):
+				case(RecordedSessionFileInterpreterException.ErrorCodes.CannotProcessEncryptedRecording):
 				interpreterErrorText = Strings.InterpreterError_CannotProcessEncryptedRecording;
 					break;
 
-				case(RecordedSessionFileInterpreterException.ErrorCodes.EncryptionKeyError):
+				case(RecordedSessionFileInterpreterException.ErrorCodes.CannotProcessRecordingKeyFile):
 				interpreterErrorText = Strings.InterpreterError_CannotProcessRecordingKeyFile;
 					break;
 
-				case(RecordedSessionFileInterpreterException.ErrorCodes.VersionNotSupported):
+				case(RecordedSessionFileInterpreterException.ErrorCodes.UnsupportedFileVersion):
 				interpreterErrorText = Strings.InterpreterError_UnsupportedFileVersion;
 					break;
 
-				case(RecordedSessionFileInterpreterException.ErrorCodes.HeaderDataError):
+				case(RecordedSessionFileInterpreterException.ErrorCodes.InvalidHeader):
 				interpreterErrorText = Strings.InterpreterError_InvalidHeader;
 					break;
 
@@ -284,7 +284,7 @@ namespace iclstat
 
 			}
 
-			Console.WriteLine(interpreterErrorText);
+			Console.WriteLine(interpreterErrorText, logFilename);
 			Console.WriteLine();
 		}
 
@@ -658,7 +658,7 @@ namespace iclstat
 			string startReason;
 			switch(reason)
 			{
-				case StartMetadata.StartReasons.Logon:
+				case StartMetadata.StartReasons.Login:
 					startReason = Strings.StartReason_Login;
 					break;
 
@@ -676,7 +676,7 @@ namespace iclstat
 
 				// Unset and any value not listed all print as unknown, so a newer reason code
 				// still produces output.
-				case StartMetadata.StartReasons.Unset:
+				case StartMetadata.StartReasons.Unknown:
 				default:
 					startReason = Strings.StartReason_Unknown;
 					break;
@@ -705,7 +705,7 @@ namespace iclstat
 					break;
 
 				// Unset and any value not listed all print as unknown.
-				case EndMetadata.EndReasons.Unset:
+				case EndMetadata.EndReasons.Unknown:
 				default:
 					endReason = Strings.EndReason_Unknown;
 					break;
@@ -843,21 +843,21 @@ namespace iclstat
 			string signatureType;
 			switch (exc.CertifyError)
 			{
-				case RecordedSessionFileCertifyException.Error.IncompleteLogFile:
+				case RecordedSessionFileCertifyException.Error.IncompleteFile:
 					signatureType = Strings.SignatureType_IncompleteFile;
 					break;
-				case RecordedSessionFileCertifyException.Error.NoSignatureFound:
+				case RecordedSessionFileCertifyException.Error.SignatureMissing:
 					signatureType = Strings.SignatureType_NoSignaturePresent;
 					break;
                 case RecordedSessionFileCertifyException.Error.FileIOError:
                     signatureType = Strings.SignatureType_FileIOError;
                     break;
-				case RecordedSessionFileCertifyException.Error.UnknownSignatureType:
+				case RecordedSessionFileCertifyException.Error.SignatureTypeUnknown:
 					signatureType = Strings.SignatureType_SignatureTypeUnknown;
 					break;
 				// Both structural problems are reported with the same generic "invalid" text.
-				case RecordedSessionFileCertifyException.Error.BlockStructureInvalid:
-				case RecordedSessionFileCertifyException.Error.Sha1FileBlockSizeInvalid:
+				case RecordedSessionFileCertifyException.Error.SignatureInvalid:
+				case RecordedSessionFileCertifyException.Error.SignatureXmlInvalid:
 					signatureType = Strings.SignatureType_Invalid;
 					break;
 				case RecordedSessionFileCertifyException.Error.SignatureDoesNotVerify:

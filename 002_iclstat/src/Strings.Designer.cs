@@ -124,7 +124,7 @@ namespace iclstat
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Index {0}: {1}, version {2}, {3}.
+        ///   Looks up a localized string similar to {0}, searchable {1}, {2} bytes of data.
         /// </summary>
         internal static string EventMetadata_TypeData {
             get {
@@ -142,7 +142,7 @@ namespace iclstat
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0} (0x{1:X8}).
+        ///   Looks up a localized string similar to {0}.{1}.
         /// </summary>
         internal static string FileVersion_Format {
             get {
@@ -175,17 +175,19 @@ namespace iclstat
         ///
         ///Arguments:
         ///
-        ///  &lt;file-spec&gt; is a file path that can contain wildcards.
+        ///  &lt;file-spec&gt; is a file path that can contain wildcards; a folder means i_*.icl in it.
         ///
         ///Switches:
         ///
         ///  &lt;switch&gt; may begin with the forward slash character (/) or a dash (-); moreover,
-        ///  the switches are not case-sensitive.  They may also be abbreviated, as long as the
-        ///  abbreviation is unambiguous.
+        ///  the switches are not case-sensitive.
         ///
-        ///         /DESCRIPTION[+|-] append physical file description (strings).
-        ///
-        ///          /DETAILS[+|-]    append large fi [rest of string was truncated]&quot;;.
+        ///         /S               suppress the title and copyright lines.
+        ///         /CHECKSIG        verify the file's end signature.
+        ///         /EVENTS          list the event metadata items.
+        ///         /PACKETS         show the packet count, in all and for each packet type.
+        ///         /BYTES           show the byte count for each packet type.
+        ///         /? or /HELP      show this text..
         /// </summary>
         internal static string Help_Usage {
             get {
@@ -419,7 +421,7 @@ namespace iclstat
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Event Item.
+        ///   Looks up a localized string similar to Event Item {0}.
         /// </summary>
         internal static string Label_EventItem {
             get {
@@ -545,7 +547,7 @@ namespace iclstat
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Packet Count.
+        ///   Looks up a localized string similar to Packet Count ({0}).
         /// </summary>
         internal static string Label_PacketCount {
             get {
@@ -554,7 +556,7 @@ namespace iclstat
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Packet Size.
+        ///   Looks up a localized string similar to Packet Size ({0}).
         /// </summary>
         internal static string Label_PacketSize {
             get {
@@ -581,7 +583,7 @@ namespace iclstat
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Processing.
+        ///   Looks up a localized string similar to Processing {0}.
         /// </summary>
         internal static string Label_Processing {
             get {
@@ -725,7 +727,7 @@ namespace iclstat
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Packets {0,0:N0} through {1,0:N0} - yielding {2,0:N0} missing packet(s).
+        ///   Looks up a localized string similar to {0} bytes.
         /// </summary>
         internal static string MissingData_Format {
             get {
@@ -734,7 +736,7 @@ namespace iclstat
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}.{1}.{2} (Service Pack {3}).
+        ///   Looks up a localized string similar to {0}.{1}.
         /// </summary>
         internal static string OsVersion_Format {
             get {
@@ -743,7 +745,7 @@ namespace iclstat
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0} bytes (average), {1} bytes (maximum), {2} bytes (minimum), {3} bytes (standard deviation), and {4} bytes (total).
+        ///   Looks up a localized string similar to {0} bytes.
         /// </summary>
         internal static string PacketSize_Format {
             get {
@@ -761,7 +763,7 @@ namespace iclstat
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0:N0} x {1:N0}@{2}bpp.
+        ///   Looks up a localized string similar to {0:N0} x {1:N0}.
         /// </summary>
         internal static string Resolution_ShortFormat {
             get {
@@ -779,7 +781,7 @@ namespace iclstat
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to No signature check performed(/noSignatureCheck used).
+        ///   Looks up a localized string similar to No signature check performed (/checksig not used).
         /// </summary>
         internal static string SignatureCheck_NotPerformed {
             get {
@@ -950,7 +952,7 @@ namespace iclstat
         }
         
         /// <summary>
-        ///   Looks up the localized copyright notice.
+        ///   Looks up a localized string similar to Copyright (C) The authors. All rights reserved..
         /// </summary>
         internal static string Title_Copyright {
             get {

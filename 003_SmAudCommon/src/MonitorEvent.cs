@@ -183,6 +183,8 @@ namespace SmAudCommon
 
     public class EventType
     {
+        // Key of "EventOnlyRecord" in EventTypeConstants.eventType3Dic.
+        public const int EventOnlyRecord = 14;
         public bool enabled;
         public override string ToString()
         {
