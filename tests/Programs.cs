@@ -12,7 +12,7 @@ namespace Tests
 	public class Programs : IDisposable
 	{
 		public readonly string Folder = Path.Combine(Path.GetTempPath(), "icltests-" + Guid.NewGuid().ToString("N"));
-		public static readonly string BinFolder = Path.GetDirectoryName(new Uri(typeof(Programs).Assembly.CodeBase).LocalPath);
+		public static readonly string BinFolder = Path.GetDirectoryName(typeof(Programs).Assembly.Location);
 
 		public Programs()
 		{
