@@ -353,9 +353,8 @@ namespace SmAudBrokerInterface
                     retDuration = GetDateTimeFromTicksSafe(EndTimeUtcTicks,DateTimeKind.Utc) - sessionStart;
                 }
                 // Clamps a negative result, such as a start time after currentTimeUtc, to zero.
-                // The MinValue sentinel from line 253 is also below zero, so any path that reaches
-                // this point ends at zero or above.
-                if (retDuration < TimeSpan.Zero) {
+                // The MinValue sentinel of a finished session that ends before it starts stays.
+                if (retDuration < TimeSpan.Zero && retDuration != TimeSpan.MinValue) {
                     retDuration = TimeSpan.Zero;
                 }
             }
