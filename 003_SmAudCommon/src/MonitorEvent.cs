@@ -68,7 +68,7 @@ namespace SmAudCommon
             type = new EventType(uEventType);
             searchable = uSearchable == 0 ? (byte)0 : (byte)1;
    
-            if (type.ToString().StartsWith("App"))
+            if (type.eventType3.StartsWith("App"))
             {
                 text = ParseTwoByteAnsiiString(buffer, offset + oText, uTextLen);
                 string rawData = ParseTwoByteAnsiiString(buffer, offset + oData, uDataLen);
