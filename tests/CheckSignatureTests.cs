@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace Tests
@@ -11,10 +12,7 @@ namespace Tests
 		private string Sign(string name, params string[] options)
 		{
 			string[] sign = { "--sign", Path.Combine(TrustingStore, "signer.pfx"), "stand-in" };
-			string[] all = new string[sign.Length + options.Length];
-			sign.CopyTo(all, 0);
-			options.CopyTo(all, sign.Length);
-			return Record(name, all);
+			return Record(name, sign.Concat(options).ToArray());
 		}
 
 		private static string CheckSignature(string file, string store)

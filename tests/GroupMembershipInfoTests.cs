@@ -37,8 +37,9 @@ namespace Tests
 
 			buffer = new StringBuilder(4096);
 			Assert.True(GroupMembershipInfo.QueryAccountNames(1, buffer, buffer.Capacity));
-			Assert.Equal(Id("-un"), buffer.ToString().Split(';')[0]);
-			Assert.Equal(Sorted(Id("-Gn"), ' '), Sorted(buffer.ToString().Substring(Id("-un").Length + 1), ';'));
+			string userName = Id("-un");
+			Assert.Equal(userName, buffer.ToString().Split(';')[0]);
+			Assert.Equal(Sorted(Id("-Gn"), ' '), Sorted(buffer.ToString().Substring(userName.Length + 1), ';'));
 		}
 
 		[Fact]
