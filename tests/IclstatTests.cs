@@ -41,6 +41,20 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ReportsWhetherDaylightSavingTimeWasInEffectAtTheStart()
+		{
+			// The recordings start at 09:00 UTC on 5 January: summer time in Sydney, winter in Berlin.
+			foreach (var zone in new[] { new { Name = "Australia/Sydney", Dst = "Yes" }, new { Name = "Europe/Berlin", Dst = "No" } })
+			{
+				RecorderTimeZone = zone.Name;
+				int exitCode;
+				string output = Iclstat(out exitCode, Record("i_dst.icl"));
+
+				Assert.Contains(Field("Is the time zone participating in Daylight Savings Time?", zone.Dst), output);
+			}
+		}
+
+		[Fact]
 		public void WarnsOfMissingEndMetadataAndLeavesOutTheDuration()
 		{
 			string file = Record("i_noend.icl", "--no-end");

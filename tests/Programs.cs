@@ -12,6 +12,10 @@ namespace Tests
 	public class Programs : IDisposable
 	{
 		public readonly string Folder = Path.Combine(Path.GetTempPath(), "icltests-" + Guid.NewGuid().ToString("N"));
+		/// <summary>
+		/// The time zone (TZ) that the recorder stand-in runs in; null keeps the machine's.
+		/// </summary>
+		public string RecorderTimeZone;
 		public static readonly string BinFolder = Path.GetDirectoryName(typeof(Programs).Assembly.Location);
 
 		public Programs()
@@ -31,7 +35,7 @@ namespace Tests
 		{
 			string path = Path.Combine(Folder, name);
 			int exitCode;
-			string output = Run("IclWriter.exe", null, out exitCode, new[] { path }.Concat(options).ToArray());
+			string output = Run("IclWriter.exe", RecorderTimeZone == null ? null : "TZ=" + RecorderTimeZone, out exitCode, new[] { path }.Concat(options).ToArray());
 			Assert.True(exitCode == 0, output);
 			return path;
 		}
@@ -49,16 +53,20 @@ namespace Tests
 			return "  " + label.PadRight(28) + " " + value;
 		}
 
-		public static string Run(string exe, string configHome, out int exitCode, params string[] args)
+		/// <summary>
+		/// Runs a program, with one environment variable ("NAME=value") set when it is given.
+		/// </summary>
+		public static string Run(string exe, string variable, out int exitCode, params string[] args)
 		{
 			ProcessStartInfo start = new ProcessStartInfo("mono",
 				string.Join(" ", new[] { Path.Combine(BinFolder, exe) }.Concat(args).Select(a => "\"" + a + "\"")));
 			start.UseShellExecute = false;
 			start.RedirectStandardOutput = true;
 			start.RedirectStandardError = true;
-			if (configHome != null)
+			if (variable != null)
 			{
-				start.EnvironmentVariables["XDG_CONFIG_HOME"] = configHome;
+				string[] nameAndValue = variable.Split(new[] { '=' }, 2);
+				start.EnvironmentVariables[nameAndValue[0]] = nameAndValue[1];
 			}
 			using (Process process = Process.Start(start))
 			{

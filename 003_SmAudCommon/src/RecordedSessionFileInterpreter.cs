@@ -353,6 +353,7 @@ namespace SmAudCommon
                         | Convert.ToInt32(ParseType.MissingData)
                         | Convert.ToInt32(ParseType.EventMetaData)
                         | Convert.ToInt32(ParseType.IdlePeriods);
+                    m_EventMetadataList.Clear();
                     while (true)
                     {
                         ReadRecordedSessionFilePacket(parseType);
@@ -388,6 +389,7 @@ namespace SmAudCommon
                 if (bEventOnlyRecord == false)
                 {
                     var parseType = Convert.ToInt32(ParseType.SystemMetaData | ParseType.MissingData | ParseType.EventMetaData);
+                    m_EventMetadataList.Clear();
                     while (bEventOnlyRecord == false)
                     {
                         ReadRecordedSessionFilePacket(parseType);

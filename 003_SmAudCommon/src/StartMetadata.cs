@@ -36,7 +36,7 @@ namespace SmAudCommon
             this.startTimeUtcTicks = startTimeUtc.Ticks;
             this.startReason = startReason;
 			this.prevFileGuid = prevFileGuid;
-			this.daylightSavings = zone.IsDaylightSavingTime(startTimeUtc);
+			this.daylightSavings = zone.IsDaylightSavingTime(localStartTime);
 		}
 	}
 }
