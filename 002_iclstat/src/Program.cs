@@ -674,7 +674,7 @@ namespace iclstat
 					startReason = Strings.StartReason_EventTriggered;
 					break;
 
-				// Unset and any value not listed all print as unknown, so a newer reason code
+				// Unknown and any value not listed all print as unknown, so a newer reason code
 				// still produces output.
 				case StartMetadata.StartReasons.Unknown:
 				default:
@@ -704,7 +704,7 @@ namespace iclstat
 					endReason = Strings.EndReason_Trigger;
 					break;
 
-				// Unset and any value not listed all print as unknown.
+				// Unknown and any value not listed all print as unknown.
 				case EndMetadata.EndReasons.Unknown:
 				default:
 					endReason = Strings.EndReason_Unknown;
