@@ -18,7 +18,7 @@ namespace Tests
 		private static string CheckSignature(string file, string store)
 		{
 			int exitCode;
-			string output = Run("iclstat.exe", "XDG_CONFIG_HOME=" + store, out exitCode, "/s", "/checksig", file);
+			string output = Run("iclstat.exe", "XDG_CONFIG_HOME", store, out exitCode, "/s", "/checksig", file);
 			Assert.Equal(0, exitCode);
 			Assert.Contains("Signature Details (check performed)", output);
 			return output;

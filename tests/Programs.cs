@@ -35,14 +35,14 @@ namespace Tests
 		{
 			string path = Path.Combine(Folder, name);
 			int exitCode;
-			string output = Run("IclWriter.exe", RecorderTimeZone == null ? null : "TZ=" + RecorderTimeZone, out exitCode, new[] { path }.Concat(options).ToArray());
+			string output = Run("IclWriter.exe", "TZ", RecorderTimeZone, out exitCode, new[] { path }.Concat(options).ToArray());
 			Assert.True(exitCode == 0, output);
 			return path;
 		}
 
 		public string Iclstat(out int exitCode, params string[] args)
 		{
-			return Run("iclstat.exe", null, out exitCode, args);
+			return Run("iclstat.exe", null, null, out exitCode, args);
 		}
 
 		/// <summary>
@@ -54,19 +54,18 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// Runs a program, with one environment variable ("NAME=value") set when it is given.
+		/// Runs a program, with the environment variable of that name set when a value is given.
 		/// </summary>
-		public static string Run(string exe, string variable, out int exitCode, params string[] args)
+		public static string Run(string exe, string variableName, string variableValue, out int exitCode, params string[] args)
 		{
 			ProcessStartInfo start = new ProcessStartInfo("mono",
 				string.Join(" ", new[] { Path.Combine(BinFolder, exe) }.Concat(args).Select(a => "\"" + a + "\"")));
 			start.UseShellExecute = false;
 			start.RedirectStandardOutput = true;
 			start.RedirectStandardError = true;
-			if (variable != null)
+			if (variableValue != null)
 			{
-				string[] nameAndValue = variable.Split(new[] { '=' }, 2);
-				start.EnvironmentVariables[nameAndValue[0]] = nameAndValue[1];
+				start.EnvironmentVariables[variableName] = variableValue;
 			}
 			using (Process process = Process.Start(start))
 			{
