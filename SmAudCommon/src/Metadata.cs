@@ -103,12 +103,12 @@ namespace SmAudCommon
 
       public static Metadata DeserializeFromChunk(byte[] recordedData, int chunkOffset)
       {
-          if (recordedData[chunkOffset] != 0x80
-             && recordedData[chunkOffset] != 0x00)
+          if (recordedData[chunkOffset] != (byte)RecordedSessionFileConstants.PacketType.EventMetadata
+             && recordedData[chunkOffset] != (byte)RecordedSessionFileConstants.PacketType.SystemMetadata)
           {
               return null;
           }
-          bool isEventMetadata = (recordedData[chunkOffset] == 0x80);
+          bool isEventMetadata = (recordedData[chunkOffset] == (byte)RecordedSessionFileConstants.PacketType.EventMetadata);
           chunkOffset++;
 
           // skip TimeCode length

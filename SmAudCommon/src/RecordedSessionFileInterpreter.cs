@@ -613,13 +613,13 @@ namespace SmAudCommon
 
 			// Discard all versions for beta - any change to file format results in version change
             bool bSupportedVersion = true;
-            if (m_FileMajorVersion > 1)
+            if (m_FileMajorVersion > RecordedSessionFileConstants.FileMajorVersion)
             {
                 bSupportedVersion = false;
             }
-            else if ( m_FileMajorVersion == 1)
+            else if ( m_FileMajorVersion == RecordedSessionFileConstants.FileMajorVersion)
             {
- 	            if (m_FileMinorVersion >3)
+ 	            if (m_FileMinorVersion > RecordedSessionFileConstants.FileMinorVersion)
                 {
                     bSupportedVersion = false;
                 }
