@@ -197,7 +197,7 @@ namespace SmAudCommon
           int[] encodedLengths = new int[] { 3, 4, 5, 6 };
           try
           {
-              int encodeLenIdx = (byte)(recordedData[offset] >> 6);
+              int encodeLenIdx = recordedData[offset] >> 6;
               offset += encodedLengths[encodeLenIdx];
           }
           catch (Exception)

@@ -105,12 +105,11 @@ namespace SmAudCommon
 			try
 			{
                 fs = new FileStream(m_FileName, FileMode.Open, FileAccess.Read, FileShare.Read | FileShare.Write | FileShare.Delete);
-                byte[] completedFileMarkerArray = RecordedSessionFileConstants.CompletedFileMarker;
 
                 // find the 4 byte length field and read it into memory
                 // find the completed file marker and read it into memory
                 byte[] lengthArray = new byte[4];
-                byte[] markerArray = new byte[completedFileMarkerArray.Length];
+                byte[] markerArray = new byte[RecordedSessionFileConstants.CompletedFileMarker.Length];
                 int positionToReposition = lengthArray.Length + markerArray.Length;
                 fs.Seek(-positionToReposition, SeekOrigin.End);
                 
@@ -241,7 +240,7 @@ namespace SmAudCommon
 
     			while (!endOfFile && !certifyAborted)
 				{
-					int teaseCount = (int)Math.Min(lengthLeft, (long)ByteBufferLength);
+					int teaseCount = (int)Math.Min(lengthLeft, ByteBufferLength);
 					int readCount = fs.Read(ByteBuffer, 0, teaseCount);
 					endOfFile = (readCount == 0);
 

@@ -270,8 +270,7 @@ namespace SmAudCommon
 					while (lengthShift > 0)
 					{
 						lengthShift -= BitsPerByte;
-						long shifted = ((long)recordedData[offset] << lengthShift);
-						timeCode |= shifted;
+						timeCode |= ((long)recordedData[offset] << lengthShift);
 						offset++;
 					}
 				}

@@ -52,13 +52,11 @@ namespace SmAudCommon
 		/// <exception cref="RecordedSessionFileInterpreterException">if file not valid format</exception>
 		public static void ValidateFileStartMarker(byte[] fileMarker)
 		{
-			byte[] StartMarker = RecordedSessionFileConstants.FileStartMarker;
-
-			if (false == ArrayHelper.IsEqualByteArrays(fileMarker, StartMarker))
+			if (false == ArrayHelper.IsEqualByteArrays(fileMarker, RecordedSessionFileConstants.FileStartMarker))
 			{
                 if (fileMarker.Length >= 2 
-                    && fileMarker[0] == (byte) 1 
-                    && fileMarker[1] == (byte) 0)
+                    && fileMarker[0] == 1 
+                    && fileMarker[1] == 0)
                 {
                     throw
                         new RecordedSessionFileInterpreterException(RecordedSessionFileInterpreterException.ErrorCodes.UnsupportedFileVersion);
@@ -75,8 +73,7 @@ namespace SmAudCommon
         {
             if (endTimeCode - startTimeCode > m_IdleInterval)
             {
-                var ip = new IdlePeriod(startTimeCode, endTimeCode);
-                m_IdlePeriods.Add(ip);
+                m_IdlePeriods.Add(new IdlePeriod(startTimeCode, endTimeCode));
             }
             return endTimeCode;
         }
@@ -96,8 +93,7 @@ namespace SmAudCommon
         ///<summary>
         public static void ValidateCompletedFileMarker(byte[] fileMarker)
         {
-            byte[]  CompletedMarker = RecordedSessionFileConstants.CompletedFileMarker;
-            if (false == ArrayHelper.IsEqualByteArrays(fileMarker, CompletedMarker))
+            if (false == ArrayHelper.IsEqualByteArrays(fileMarker, RecordedSessionFileConstants.CompletedFileMarker))
             {
                 throw new RecordedSessionFileInterpreterException(RecordedSessionFileInterpreterException.ErrorCodes.IncompleteFile);
             }
@@ -223,7 +219,7 @@ namespace SmAudCommon
                 }
                 else
                 {
-                    m_PacketByteCount.Add(packetType, (long)length);
+                    m_PacketByteCount.Add(packetType, length);
                 }
 
                 // Read the data

@@ -632,7 +632,7 @@ namespace iclstat
 
 					for(int index = 0; index < label.Length; index++)
 					{
-						int thisChar = (int)label[index];
+						int thisChar = label[index];
 						if(((0x3000 <= thisChar) && (thisChar <= 0x9FFF)))
 						{
 							// Well, it's a rough, fairly inclusive, estimate, but
