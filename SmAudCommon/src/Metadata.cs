@@ -33,9 +33,9 @@ namespace SmAudCommon
                             Version evtDateBreak = Version.Parse("19.9");
                             int startOffset = assemblyName.IndexOf("=");
                             startOffset++;
-                            int RecCommonVer = assemblyName.IndexOf(",", startOffset);
+                            int versionEndOffset = assemblyName.IndexOf(",", startOffset);
                             if (Version.Parse(assemblyName.Substring(startOffset, 
-                                RecCommonVer - startOffset)) < evtDateBreak)
+                                versionEndOffset - startOffset)) < evtDateBreak)
                             {
                                typeName += "_19_6";
                             }

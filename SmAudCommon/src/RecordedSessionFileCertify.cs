@@ -240,8 +240,8 @@ namespace SmAudCommon
 
     			while (!endOfFile && !certifyAborted)
 				{
-					int teaseCount = (int)Math.Min(lengthLeft, ByteBufferLength);
-					int readCount = fs.Read(ByteBuffer, 0, teaseCount);
+					int countToRead = (int)Math.Min(lengthLeft, ByteBufferLength);
+					int readCount = fs.Read(ByteBuffer, 0, countToRead);
 					endOfFile = (readCount == 0);
 
                     if (!endOfFile)

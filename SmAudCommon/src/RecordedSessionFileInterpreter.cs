@@ -27,7 +27,7 @@ namespace SmAudCommon
 		private LoginMetadata																m_LoginMetadata;
 		private EndMetadata																	m_EndMetadata;
 
-        private SRGraphicsInfoMetadata                                              m_SRGraphicseInfoMd;
+        private SRGraphicsInfoMetadata                                              m_SRGraphicsInfoMd;
 
 		private List<EventMetadata>													m_EventMetadataList  ;
 
@@ -167,7 +167,7 @@ namespace SmAudCommon
             RecordedSessionFileConstants.PacketType packetType = (RecordedSessionFileConstants.PacketType)m_Reader.ReadByte();
 
             // Update packet statistics
-            IncremementPacketCount(packetType);
+            IncrementPacketCount(packetType);
 
             // Digital signature packet type has an empty packet data
             if (packetType == RecordedSessionFileConstants.PacketType.DigitalSignature)
@@ -179,17 +179,17 @@ namespace SmAudCommon
             }
             try
             {
-                // Packet packet length - first byte in variable encoded length
-                byte firstLengthByte = m_Reader.ReadByte();
-                int timeCodeLength = GetEncodedLength(firstLengthByte) + 2;
+                // Time code - its first byte holds the length of its variable encoding
+                byte timeCodeByte = m_Reader.ReadByte();
+                int timeCodeLength = GetEncodedLength(timeCodeByte) + 2;
                 if (packetType == RecordedSessionFileConstants.PacketType.Thinwire)
                 {
-                    long timecode = firstLengthByte & 0x3F;
+                    long timecode = timeCodeByte & 0x3F;
                     for (int ii=0; ii < timeCodeLength; ++ii)
                     {
-                        firstLengthByte = m_Reader.ReadByte();
+                        timeCodeByte = m_Reader.ReadByte();
                         timecode = timecode << 8;
-                        timecode |= firstLengthByte;
+                        timecode |= timeCodeByte;
                     }
                     if ((parseType & Convert.ToInt32(ParseType.IdlePeriods)) > 0)
                     {
@@ -679,7 +679,7 @@ namespace SmAudCommon
 		/// Update packet stats for given packet type
 		/// </summary>
 		/// <param name="packetType">packet type</param>
-		private void IncremementPacketCount(RecordedSessionFileConstants.PacketType packetType)
+		private void IncrementPacketCount(RecordedSessionFileConstants.PacketType packetType)
 		{
 			m_TotalPacketCount++;
 			long currentPacketCount;
@@ -718,7 +718,7 @@ namespace SmAudCommon
 				}
                 else if (packet is SRGraphicsInfoMetadata)
                 {
-                    m_SRGraphicseInfoMd = packet as SRGraphicsInfoMetadata;
+                    m_SRGraphicsInfoMd = packet as SRGraphicsInfoMetadata;
                 }
 			}
 			else
