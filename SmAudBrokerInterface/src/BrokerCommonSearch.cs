@@ -897,10 +897,6 @@ namespace SmAudBrokerInterface
         /// Application Level settings
         /// </summary>
         public bool record = false; // Whether or not to record session opens for this user on this machine to this published application.
-        /// <summary>
-        /// The shared description on the CDM and Generic flags comes from the source; the two flags
-        /// are separate settings.
-        /// </summary>
         public bool notify = false; // Notify user that this session is being recorded.
         public bool eventOnly = false; // Only log session events.
     }
@@ -924,6 +920,7 @@ namespace SmAudBrokerInterface
 
         /// <summary>
         /// Events setting
+        /// CDM and Generic share one description, yet they are separate settings.
         /// </summary>
         public bool CDM = false;            // Record CD-ROM/USB activity for CD-ROM and removable USB devices
         public bool Generic = false;        // Record CD-ROM/USB activity for CD-ROM and removable USB devices

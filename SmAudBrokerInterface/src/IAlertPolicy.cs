@@ -25,8 +25,7 @@ namespace SmAudBrokerInterface
     public struct EmailAlertNotificationSetting
     {
         /// <summary>
-        /// An int, not a bool, like EnableSSL below; the shown code does not bear out any value
-        /// other than zero and nonzero.
+        /// An int, not a bool, like EnableSSL below.
         /// </summary>
         public int EnableEmailAlertNotification;
         public string Title;
