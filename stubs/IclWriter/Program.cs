@@ -117,7 +117,7 @@ namespace IclWriter
 			login.osMajorVersion = 10;
 			login.osMinorVersion = 0;
 			login.serverSessionId = 3;
-			login.sessionName = "ICA-CGP#3";
+			login.sessionName = "Session#3";
 			login.serverMajorVersion = 7;
 			login.serverMinorVersion = 15;
 			return login;
